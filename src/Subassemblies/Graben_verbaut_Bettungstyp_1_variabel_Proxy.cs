@@ -83,7 +83,7 @@ namespace Subassembly
 			}
 			catch(Exception)
 			{
-
+				throw;
 			}
 		}
 
