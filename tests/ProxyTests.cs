@@ -63,6 +63,9 @@ namespace Tests
 			File.SetLastWriteTime(template, File.GetLastWriteTime(proxy).AddHours(1));
 			Run(out output);
 			Assert.EndsWith("Draw" + Names + "changed\n", output);
+			File.Delete(template);
+			Assert.Equal(0, Run(out output));
+			Assert.EndsWith("Draw" + Names + "changed\n", output);
 		}
 
 		[Fact]

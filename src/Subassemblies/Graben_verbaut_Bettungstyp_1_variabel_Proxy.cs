@@ -35,8 +35,7 @@ namespace Subassembly
 			}
 			else
 			{
-				// if no template file found, do nothing
-				return;
+				// if no template file found, keep the compiled DLL
 			}
 
 			if ( needCompileDLL )
