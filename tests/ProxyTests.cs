@@ -75,8 +75,7 @@ namespace Tests
 			string output;
 			Assert.NotEqual(0, Run(out output));
 			Assert.Contains("Failed to compile assembly from source!", output);
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProxyDllTemplate.tpl"), template, true);
-			File.WriteAllText(template, File.ReadAllText(template).Replace("class %SubassemblyClassName_Proxy%", "class Other"));
+			File.WriteAllText(template, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProxyDllTemplate.tpl")).Replace("class %SubassemblyClassName_Proxy%", "class Other"));
 			Assert.NotEqual(0, Run(out output));
 			Assert.Contains("TypeLoadException", output);
 		}
