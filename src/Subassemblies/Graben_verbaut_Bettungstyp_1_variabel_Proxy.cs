@@ -68,22 +68,15 @@ namespace Subassembly
 		static void InitializeMethods(string dllFile)
 		{
 			// load the DLL library and find class type
-			try
-			{
-				var assembly = Assembly.LoadFrom(dllFile);
-				var type = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.Graben_verbaut_Bettungstyp_1_variabel", true);
+			var assembly = Assembly.LoadFrom(dllFile);
+			var type = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.Graben_verbaut_Bettungstyp_1_variabel", true);
 
-				_DrawMethod = type.GetMethod("Draw");
-				_GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
-				_GetInputParametersMethod = type.GetMethod("GetInputParameters");
-				_GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
+			_DrawMethod = type.GetMethod("Draw");
+			_GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
+			_GetInputParametersMethod = type.GetMethod("GetInputParameters");
+			_GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
 
-				_subassemblyProxy = Activator.CreateInstance(type);
-			}
-			catch(Exception)
-			{
-				throw;
-			}
+			_subassemblyProxy = Activator.CreateInstance(type);
 		}
 
 		/// <summary>
