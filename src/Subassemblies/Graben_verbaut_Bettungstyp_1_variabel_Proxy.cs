@@ -47,10 +47,7 @@ namespace Subassembly
 				sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "69536cda93cf4dcc96ffb16fff2de7dd");
 				sourceCodes = sourceCodes.Replace("%Version_Proxy%", "13.2.1758.0");
 				// Compiling Variables
-				string Reference_System_Windows_Forms = "System.Windows.Forms.dll";
-				string Reference_Microsoft_CSharp = "Microsoft.CSharp.dll";
-				string Reference_System = "System.dll";
-				string[] dllReferencesPaths = new string[] { Reference_System_Windows_Forms, Reference_Microsoft_CSharp, Reference_System  };
+				string[] dllReferencesPaths = new string[] { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
 
 				if ( File.Exists(subassemblyDLLPath) )
 					File.Delete(subassemblyDLLPath);
